@@ -524,12 +524,12 @@ namespace ConsoleApp3
             }
             //отображение фигуры
             Figures[next].ForEach(Nextfigure);
-            A.Clear();
             // Each pass turns the piece a quarter turn, mapping (x, y) to (y, -x). A turn that
             // would leave the well or overlap a cube throws or matches, and that turn alone is
             // dropped.
             for (int j = 0; j < rot; j++)
             {
+                A.Clear();
                 Figures[5].ForEach(FigureForRotation);
                 //если блок не выйдет за стакан и рядом или на его месте не будет другого блока - вращаем
                 try
@@ -629,8 +629,7 @@ namespace ConsoleApp3
         }
         internal static void FigureForRotation(Cube x)
         {
-            // This fills A with the quarter-turned offsets. A is cleared once per frame, not once
-            // per turn.
+            // This fills A with the quarter-turned offsets. A is cleared before each turn.
             A.Add(new Cube(x.y, x.x * -1));
         }
         internal static void Figure2(Cube x)
@@ -675,6 +674,7 @@ namespace ConsoleApp3
                         {
                             Map[i, j1] = Mapa[i, j1 + 1];
                         }
+                        Map[i, 17] = false;
                     }
                     // After a clear, the rows above shift down, so the scan starts again from row
                     // 0 to catch several full rows.

@@ -9,7 +9,6 @@ using Device = SharpDX.Direct3D11.Device;
 using Rectangle = SharpDX.Rectangle;
 using System.Windows.Forms;
 using SharpDX.DXGI;
-using SharpDX.Direct2D1;
 
 namespace ConsoleApp3
 {
