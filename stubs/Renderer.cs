@@ -3,6 +3,7 @@
 // reads the shader file and reports an entry point that the file does not define; it compiles nothing.
 using System;
 using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
 using SharpDX.Direct3D;
 using SharpDX.DXGI;
@@ -34,7 +35,7 @@ namespace SharpDX.D3DCompiler
         public static CompilationResult CompileFromFile(string fileName, string entryPoint, string profile)
         {
             var source = File.ReadAllBytes(fileName);
-            var text = File.ReadAllText(fileName);
+            var text = Encoding.UTF8.GetString(source);
             if (Regex.IsMatch(text, @"\b" + Regex.Escape(entryPoint) + @"\s*\("))
                 return new CompilationResult { Bytecode = source };
             return new CompilationResult { Message = $"{fileName}: entry point '{entryPoint}' ({profile}) is not defined" };
