@@ -166,7 +166,8 @@ namespace ConsoleApp3
                 shaderbuffer = new ShaderBuffer(true);
                 // Sampled at slot 0 by the pixel shader. All cube faces map into one region of
                 // this image.
-                var resourceview = new ShaderResourceView(device, OpenTexture(device, "./test.png"));
+                var texture = OpenTexture(device, "./test.png");
+                var resourceview = new ShaderResourceView(device, texture);
                 var sampler = new SamplerState(device, samplerdescription);
                 //fill data in struct
 				VertexUV[] Triangle = new VertexUV[]
@@ -360,6 +361,7 @@ namespace ConsoleApp3
                 _backBuffer.Dispose();
                 constantbuffer.Dispose();
                 resourceview.Dispose();
+                texture.Dispose();
                 sampler.Dispose();
                 renderTargetView.Dispose();
                 rasterizerStateCullNone.Dispose();
@@ -418,7 +420,12 @@ namespace ConsoleApp3
 			};
 			// An immutable texture must receive its data at creation, which is why the pixels are
 			// copied first.
-			return new Texture2D(devicein, t2ddesc, rectangle);
+			var texture = new Texture2D(devicein, t2ddesc, rectangle);
+			pointer.Dispose();
+			formatconverter.Dispose();
+			decoder.Dispose();
+			imagingFactory.Dispose();
+			return texture;
 		}
         internal static void P(object sender, KeyPressEventArgs e)
         {

@@ -14,13 +14,15 @@ namespace SharpDX.WIC
         public static readonly Guid Format32bppPRGBA = new Guid("3cc4a650-a527-4d37-a916-3142c7ebedba");
     }
 
-    public class ImagingFactory2 { }
+    public class ImagingFactory2 : StandIn { }
 
-    public class BitmapSource
+    public class BitmapSource : IDisposable
     {
         internal Bitmap Bitmap;
 
         public Size2 Size => new Size2(Bitmap.Width, Bitmap.Height);
+
+        public void Dispose() => Bitmap?.Dispose();
     }
 
     public class BitmapDecoder : BitmapSource
