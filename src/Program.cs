@@ -28,7 +28,7 @@ namespace ConsoleApp3
         static Device1 device;
         static DeviceContext1 context;
         static RenderTargetView renderTargetView;
-        static DepthStencilView depthstecileview;
+        static DepthStencilView depthstencilview;
         static ShaderBuffer shaderbuffer;
         static Buffer constantbuffer;
         static SwapChain1 swapchain;
@@ -81,7 +81,7 @@ namespace ConsoleApp3
             };
             // A multisampled depth texture needs the multisampled view dimension, so this choice
             // follows the sample description above.
-            var depthstecileviewdescription = new DepthStencilViewDescription
+            var depthstencilviewdescription = new DepthStencilViewDescription
             {
                 Dimension = (sampleDescription.Count > 1 || sampleDescription.Quality > 0) ? //check is it multisample
                                 DepthStencilViewDimension.Texture2DMultisampled : //we use it if multisample
@@ -89,7 +89,7 @@ namespace ConsoleApp3
             };
             // The stencil test is disabled, so the stencil masks and face operations here have no
             // effect. Depth uses Less against a clear value of 1.0, so the nearest cube wins.
-            var depthstenciledescription = new DepthStencilStateDescription
+            var depthstencildescription = new DepthStencilStateDescription
             {
                 IsDepthEnabled = true,
                 IsStencilEnabled = false,
@@ -219,8 +219,8 @@ namespace ConsoleApp3
 				// offsets.
 				var vertexbufferbinding = new VertexBufferBinding(Buffer.Create<VertexUV>(device, BindFlags.VertexBuffer, Triangle), Utilities.SizeOf<VertexUV>(), 0);
                 //create depth stencil state
-                depthstecileview = new DepthStencilView(device, depthStencilBuffer, depthstecileviewdescription);
-                var depthstencilstate = new DepthStencilState(device, depthstenciledescription);
+                depthstencilview = new DepthStencilView(device, depthStencilBuffer, depthstencilviewdescription);
+                var depthstencilstate = new DepthStencilState(device, depthstencildescription);
                 //create rasterizer state
                 var rasterizerStateCullNone = new RasterizerState(device, rasterizerstate);
                 //create renderTargetView from backbuffer texture
@@ -229,7 +229,7 @@ namespace ConsoleApp3
 				context.InputAssembler.SetVertexBuffers(0, vertexbufferbinding);
                 context.Rasterizer.SetViewport(viewport);
                 context.Rasterizer.State = rasterizerStateCullNone;
-                context.OutputMerger.SetRenderTargets(depthstecileview, renderTargetView);
+                context.OutputMerger.SetRenderTargets(depthstencilview, renderTargetView);
                 context.OutputMerger.DepthStencilState = depthstencilstate;
                 context.InputAssembler.InputLayout = inputlayout;
                 context.VertexShader.SetConstantBuffer(0, constantbuffer);
@@ -366,7 +366,7 @@ namespace ConsoleApp3
                 renderTargetView.Dispose();
                 rasterizerStateCullNone.Dispose();
                 depthstencilstate.Dispose();
-                depthstecileview.Dispose();
+                depthstencilview.Dispose();
                 swapchain.Dispose();
                 dxgifactory.Dispose();
                 pixelShader.Dispose();
@@ -491,7 +491,7 @@ namespace ConsoleApp3
             Y = Timer.ElapsedTicks / Gamespeed;
             //очистка ренера и глубина
             context.ClearRenderTargetView(renderTargetView, Color.CornflowerBlue);
-            context.ClearDepthStencilView(depthstecileview, DepthStencilClearFlags.Depth | DepthStencilClearFlags.Stencil, 1.0f, 0);
+            context.ClearDepthStencilView(depthstencilview, DepthStencilClearFlags.Depth | DepthStencilClearFlags.Stencil, 1.0f, 0);
             //отображение игрового поля
             for (int x = 0; x <= 19; x++)
             {
