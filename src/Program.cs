@@ -287,8 +287,8 @@ namespace ConsoleApp3
                 rot = 0;
                 Y = 0;
                 down = false;
-                // Input is read through KeyPress, so the handler P sees characters, not key codes.
-                form.KeyPress += P;
+                // Input is read through KeyPress, so the handler OnKeyPress sees characters, not key codes.
+                form.KeyPress += OnKeyPress;
                 A = new List<Cube>();
                 Timer.Start();
                 //создание списка для отображения счета
@@ -354,7 +354,7 @@ namespace ConsoleApp3
                 Display[9].Add(new Cube(-1, -1));
                 Display[9].Add(new Cube(0, -1));
                 //start rendering with RenderForm - Run 
-                RenderLoop.Run(form, s);
+                RenderLoop.Run(form, RenderFrame);
                 //dispose all used objects
                 dxgidevice.Dispose();
                 depthStencilBuffer.Dispose();
@@ -427,7 +427,7 @@ namespace ConsoleApp3
 			imagingFactory.Dispose();
 			return texture;
 		}
-        internal static void P(object sender, KeyPressEventArgs e)
+        internal static void OnKeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == 'a')
             {
@@ -484,7 +484,7 @@ namespace ConsoleApp3
         //check if block can rotate or is ti another cubes nearby
         //if yes - rotation will be deleted
         //loop below draw all figures and update game state
-        internal static void s()
+        internal static void RenderFrame()
         {
             // Y is the fractional number of rows fallen since the timer was last restarted, so
             // pausing the timer also freezes the fall.
