@@ -289,7 +289,7 @@ namespace ConsoleApp3
                 down = false;
                 // Input is read through KeyPress, so the handler OnKeyPress sees characters, not key codes.
                 form.KeyPress += OnKeyPress;
-                A = new List<Cube>();
+                Rotated = new List<Cube>();
                 Timer.Start();
                 //создание списка для отображения счета
                 Display = new List<Cube>[10];
@@ -479,7 +479,7 @@ namespace ConsoleApp3
         static bool down;
         static float Y, Gamespeed;
         //необходимо для вращения фигуры
-        static List<Cube> A;
+        static List<Cube> Rotated;
         static Random random;
         //check if block can rotate or is ti another cubes nearby
         //if yes - rotation will be deleted
@@ -511,9 +511,9 @@ namespace ConsoleApp3
                 }
             }
             //отображение счета для 2 разряда
-            Display[Convert.ToInt16(Math.Floor(Score / 10f))].ForEach(Figure);
+            Display[Convert.ToInt16(Math.Floor(Score / 10f))].ForEach(DrawTensCube);
             //для 1 разряда
-            Display[Convert.ToInt16(Score - (Math.Floor(Score / 10f)) * 10)].ForEach(Figure1);
+            Display[Convert.ToInt16(Score - (Math.Floor(Score / 10f)) * 10)].ForEach(DrawOnesCube);
             //отображение стакана фигур
             for (int x = 0; x < 10; x++)
             {
@@ -530,17 +530,17 @@ namespace ConsoleApp3
                 }
             }
             //отображение фигуры
-            Figures[next].ForEach(Nextfigure);
+            Figures[next].ForEach(DrawNextCube);
             // Each pass turns the piece a quarter turn, mapping (x, y) to (y, -x). A turn that
             // would leave the well or overlap a cube throws or matches, and that turn alone is
             // dropped.
             for (int j = 0; j < rot; j++)
             {
-                A.Clear();
-                Figures[5].ForEach(FigureForRotation);
+                Rotated.Clear();
+                Figures[5].ForEach(AddRotatedCube);
                 //если блок не выйдет за стакан и рядом или на его месте не будет другого блока - вращаем
                 try
-                { if (!A.Exists(x => Map[x.x + pos + 4, x.y + 18 - Convert.ToInt16(Math.Floor(Y))])) { Figures[5].Clear(); Figures[5].AddRange(A); } }
+                { if (!Rotated.Exists(x => Map[x.x + pos + 4, x.y + 18 - Convert.ToInt16(Math.Floor(Y))])) { Figures[5].Clear(); Figures[5].AddRange(Rotated); } }
                 catch (Exception ex) { Console.WriteLine("Spin check Message-" + ex.Message + Timer.ElapsedTicks); }
             }
             // Pending rotations are consumed once per frame, so repeated presses during one frame
@@ -607,12 +607,12 @@ namespace ConsoleApp3
                 catch (Exception ex)
                 { Console.WriteLine("Collision check Message-" + ex.Message + Timer.ElapsedTicks); }
             }
-            Figures[5].ForEach(Figure2);
+            Figures[5].ForEach(DrawFallingCube);
             //обновляем и вывести всю графику
             swapchain.Present(0, PresentFlags.None);
         }
         //для отображения
-        internal static void Figure(Cube x)
+        internal static void DrawTensCube(Cube x)
         {
             // The tens digit is centred in the left score window. Its centre, column 13 and row 8,
             // minus 9.5 gives 3.5 and -1.5.
@@ -620,7 +620,7 @@ namespace ConsoleApp3
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
-        internal static void Figure1(Cube x)
+        internal static void DrawOnesCube(Cube x)
         {
             // The ones digit is centred in the right score window, whose centre column 17 minus
             // 9.5 gives 7.5.
@@ -628,18 +628,18 @@ namespace ConsoleApp3
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
-        internal static void Nextfigure(Cube x)
+        internal static void DrawNextCube(Cube x)
         {
             shaderbuffer.Pos = new Vector4((float)x.x + 4.5f, (float)x.y + 4.5f, 8.5f, 1);
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
-        internal static void FigureForRotation(Cube x)
+        internal static void AddRotatedCube(Cube x)
         {
-            // This fills A with the quarter-turned offsets. A is cleared before each turn.
-            A.Add(new Cube(x.y, x.x * -1));
+            // This fills Rotated with the quarter-turned offsets. Rotated is cleared before each turn.
+            Rotated.Add(new Cube(x.y, x.x * -1));
         }
-        internal static void Figure2(Cube x)
+        internal static void DrawFallingCube(Cube x)
         {
             // This matches the well drawing: column offset + pos + 4 minus 8.5, and row offset +
             // 18 - Y minus 8.5. Y is not floored here, so the piece moves smoothly between rows.
