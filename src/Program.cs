@@ -523,7 +523,7 @@ namespace ConsoleApp3
                     {
                         // An offset of 8.5 equals frame cell x + 1 minus 9.5, so well column 0
                         // sits just inside the left wall.
-                        shaderbuffer.Pos = new Vector4((float)x - 8.5f, (float)y - 8.5f, 8.5f, 1);
+                        shaderbuffer.Pos = new Vector4(x - 8.5f, y - 8.5f, 8.5f, 1);
                         context.UpdateSubresource(ref shaderbuffer, constantbuffer);
                         context.Draw(36, 0);
                     }
@@ -616,7 +616,7 @@ namespace ConsoleApp3
         {
             // The tens digit is centred in the left score window. Its centre, column 13 and row 8,
             // minus 9.5 gives 3.5 and -1.5.
-            shaderbuffer.Pos = new Vector4((float)x.x + 3.5f, (float)x.y - 1.5f, 8.5f, 1);
+            shaderbuffer.Pos = new Vector4(x.x + 3.5f, x.y - 1.5f, 8.5f, 1);
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
@@ -624,13 +624,13 @@ namespace ConsoleApp3
         {
             // The ones digit is centred in the right score window, whose centre column 17 minus
             // 9.5 gives 7.5.
-            shaderbuffer.Pos = new Vector4((float)x.x + 7.5f, (float)x.y - 1.5f, 8.5f, 1);
+            shaderbuffer.Pos = new Vector4(x.x + 7.5f, x.y - 1.5f, 8.5f, 1);
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
         internal static void DrawNextCube(Cube x)
         {
-            shaderbuffer.Pos = new Vector4((float)x.x + 4.5f, (float)x.y + 4.5f, 8.5f, 1);
+            shaderbuffer.Pos = new Vector4(x.x + 4.5f, x.y + 4.5f, 8.5f, 1);
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
@@ -643,7 +643,7 @@ namespace ConsoleApp3
         {
             // This matches the well drawing: column offset + pos + 4 minus 8.5, and row offset +
             // 18 - Y minus 8.5. Y is not floored here, so the piece moves smoothly between rows.
-            shaderbuffer.Pos = new Vector4((float)x.x - 4.5f + pos, ((float)x.y + 9.5f - Y), 8.5f, 1);
+            shaderbuffer.Pos = new Vector4(x.x - 4.5f + pos, x.y + 9.5f - Y, 8.5f, 1);
             context.UpdateSubresource(ref shaderbuffer, constantbuffer);
             context.Draw(36, 0);
         }
@@ -672,14 +672,13 @@ namespace ConsoleApp3
                     {
                         Score = 99;
                     }
-                    // Mapa refers to the same array as Map. Each row is copied from the one above
+                    // Each row is copied from the one above
                     // in ascending order, so every source row is read before it is overwritten.
-                    bool[,] Mapa = Map;
                     for (int i = 0; i < 10; i++)
                     {
                         for (int j1 = j; j1 < 17; j1++)
                         {
-                            Map[i, j1] = Mapa[i, j1 + 1];
+                            Map[i, j1] = Map[i, j1 + 1];
                         }
                         Map[i, 17] = false;
                     }
