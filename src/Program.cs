@@ -43,10 +43,10 @@ namespace ConsoleApp3
             // The swap chain and depth texture take their size from these values, and resizing is
             // turned off because neither is ever recreated.
             var form = new RenderForm("own form"); form.Width = 800; form.Height = 800; form.AllowUserResizing = false;
-            var rasterizerstate = RasterizerStateDescription.Default();
+            var rasterizerdescription = RasterizerStateDescription.Default();
             // Counter-clockwise vertex order counts as front-facing, so the winding of the cube
             // triangles below must follow this rule.
-            rasterizerstate.IsFrontCounterClockwise = true;
+            rasterizerdescription.IsFrontCounterClockwise = true;
             var swapchaindescription = new SwapChainDescription1()
             {
                 Width = form.Width,
@@ -124,9 +124,9 @@ namespace ConsoleApp3
             };
             // BgraSupport goes with the B8G8R8A8 back buffer format. The device is created only
             // from the feature levels in fllist.
-            Device devices = new Device(DriverType.Hardware, DeviceCreationFlags.SingleThreaded|DeviceCreationFlags.BgraSupport, fllist);
-            device = devices.QueryInterface<Device1>();
-            context = devices.ImmediateContext.QueryInterface<DeviceContext1>();
+            Device basedevice = new Device(DriverType.Hardware, DeviceCreationFlags.SingleThreaded|DeviceCreationFlags.BgraSupport, fllist);
+            device = basedevice.QueryInterface<Device1>();
+            context = basedevice.ImmediateContext.QueryInterface<DeviceContext1>();
             //to compile shader use ShaderBytecode class
             var vertexshaderbytecode = ShaderBytecode.CompileFromFile(filepath, "VMain", "vs_5_0");
             var pixelshaderbytecode = ShaderBytecode.CompileFromFile(filepath, "PMain", "ps_5_0");
@@ -152,7 +152,7 @@ namespace ConsoleApp3
                     new InputElement("TEXCOORD", 0, SharpDX.DXGI.Format.R32G32_Float, 32, 0)
                 });
                 //device - abstraction, dxgi device - physical adapter
-                var dxgidevice = devices.QueryInterface<Device2>();
+                var dxgidevice = basedevice.QueryInterface<Device2>();
                 //parent of parent of devicecontext is factory2, to create it - we use adapter from devicecontext
                 var dxgifactory = dxgidevice.Adapter.GetParent<Factory2>();
                 //create swapchain
@@ -170,7 +170,7 @@ namespace ConsoleApp3
                 var resourceview = new ShaderResourceView(device, texture);
                 var sampler = new SamplerState(device, samplerdescription);
                 //fill data in struct
-				VertexUV[] Triangle = new VertexUV[]
+				VertexUV[] Vertices = new VertexUV[]
 				{
 					new VertexUV(new Vector4(-0.5f, -0.5f, -0.5f, 1.0f), new Vector4(0.0f, 0.8f, 0.0f, 1.0f), new Vector2(0.2578125f, 0.61621094f)),
 					new VertexUV(new Vector4( 0.5f,  0.5f, -0.5f, 1.0f), new Vector4(0.0f, 0.8f, 0.0f, 1.0f), new Vector2(0.49902344f, 0.37402344f)),
@@ -217,18 +217,18 @@ namespace ConsoleApp3
 
 				// The stride is the size of one VertexUV and must agree with the input layout
 				// offsets.
-				var vertexbufferbinding = new VertexBufferBinding(Buffer.Create<VertexUV>(device, BindFlags.VertexBuffer, Triangle), Utilities.SizeOf<VertexUV>(), 0);
+				var vertexbufferbinding = new VertexBufferBinding(Buffer.Create<VertexUV>(device, BindFlags.VertexBuffer, Vertices), Utilities.SizeOf<VertexUV>(), 0);
                 //create depth stencil state
                 depthstencilview = new DepthStencilView(device, depthStencilBuffer, depthstencilviewdescription);
                 var depthstencilstate = new DepthStencilState(device, depthstencildescription);
                 //create rasterizer state
-                var rasterizerStateCullNone = new RasterizerState(device, rasterizerstate);
+                var rasterizerState = new RasterizerState(device, rasterizerdescription);
                 //create renderTargetView from backbuffer texture
                 renderTargetView = new RenderTargetView(device, _backBuffer);
 				var viewport = new ViewportF(0, 0, form.Width, form.Height);
 				context.InputAssembler.SetVertexBuffers(0, vertexbufferbinding);
                 context.Rasterizer.SetViewport(viewport);
-                context.Rasterizer.State = rasterizerStateCullNone;
+                context.Rasterizer.State = rasterizerState;
                 context.OutputMerger.SetRenderTargets(depthstencilview, renderTargetView);
                 context.OutputMerger.DepthStencilState = depthstencilstate;
                 context.InputAssembler.InputLayout = inputlayout;
@@ -364,7 +364,7 @@ namespace ConsoleApp3
                 texture.Dispose();
                 sampler.Dispose();
                 renderTargetView.Dispose();
-                rasterizerStateCullNone.Dispose();
+                rasterizerState.Dispose();
                 depthstencilstate.Dispose();
                 depthstencilview.Dispose();
                 swapchain.Dispose();
@@ -373,7 +373,7 @@ namespace ConsoleApp3
                 vertexShader.Dispose();
             }
             //dispose all objects we created
-            devices.Dispose();
+            basedevice.Dispose();
             device.Dispose();
             pixelshaderbytecode.Dispose();
             vertexshaderbytecode.Dispose();

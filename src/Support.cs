@@ -43,7 +43,7 @@ namespace ConsoleApp3
         /// The parameter is ignored; it exists because a struct cannot declare a parameterless
         /// constructor.
         /// </summary>
-        public ShaderBuffer(bool wtf)
+        public ShaderBuffer(bool ignored)
         {
             ModelRot = new Matrix();
             ModelRot.Column4 = new Vector4(1.0f, 1.0f, 1.0f, 1.0f);
