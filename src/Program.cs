@@ -397,9 +397,9 @@ namespace ConsoleApp3
 			formatconverter.Initialize(decoder.GetFrame(0), PixelFormat.Format32bppPRGBA);
             //stride - size in bytes
 			var stride = (formatconverter.Size.Width * 4);
-			var pointer = new DataStream(formatconverter.Size.Height * stride, true, true);
+			var datastream = new DataStream(formatconverter.Size.Height * stride, true, true);
             //copy texture from structure to datastream
-			formatconverter.CopyPixels(stride, pointer);
+			formatconverter.CopyPixels(stride, datastream);
             //create texture
 			var t2ddesc = new Texture2DDescription()
 			{
@@ -416,12 +416,12 @@ namespace ConsoleApp3
 			};
 			DataRectangle[] rectangle = new[]
 			{
-				new DataRectangle(pointer.DataPointer, stride)
+				new DataRectangle(datastream.DataPointer, stride)
 			};
 			// An immutable texture must receive its data at creation, which is why the pixels are
 			// copied first.
 			var texture = new Texture2D(devicein, t2ddesc, rectangle);
-			pointer.Dispose();
+			datastream.Dispose();
 			formatconverter.Dispose();
 			decoder.Dispose();
 			imagingFactory.Dispose();
@@ -655,17 +655,17 @@ namespace ConsoleApp3
         }
         internal static void Points()
         {
-            // x counts the filled cells of one row and is reset after each row.
-            int x = 0;
+            // filled counts the filled cells of one row and is reset after each row.
+            int filled = 0;
             //подсчитать сколько блоков в каждой строке
             for (int j = 0; j < 18; j++)
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    if (Map[i, j]) { x++; }
+                    if (Map[i, j]) { filled++; }
                 }
                 //если в строке 10 блоков - счет +1 - удалить строку
-                if (x == 10)
+                if (filled == 10)
                 {
                     Score++;
                     if (Score > 99)
@@ -686,7 +686,7 @@ namespace ConsoleApp3
                     // 0 to catch several full rows.
                     Points();
                 }
-                x = 0;
+                filled = 0;
             }
         }
     }
